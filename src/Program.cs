@@ -19,7 +19,7 @@ namespace Updater
             }
             Console.WriteLine(" /$$$$$$$  /$$                                     /$$$$$$$$ /$$   /$$ /$$    /$$\r\n| $$__  $$|__/                                    | $$_____/| $$  / $$| $$   | $$\r\n| $$  \\ $$ /$$ /$$$$$$$   /$$$$$$   /$$$$$$       | $$      |  $$/ $$/| $$   | $$\r\n| $$$$$$$ | $$| $$__  $$ /$$__  $$ /$$__  $$      | $$$$$    \\  $$$$/ |  $$ / $$/\r\n| $$__  $$| $$| $$  \\ $$| $$  \\ $$| $$  \\ $$      | $$__/     >$$  $$  \\  $$ $$/ \r\n| $$  \\ $$| $$| $$  | $$| $$  | $$| $$  | $$      | $$       /$$/\\  $$  \\  $$$/  \r\n| $$$$$$$/| $$| $$  | $$|  $$$$$$$|  $$$$$$/      | $$$$$$$$| $$  \\ $$   \\  $/   \r\n|_______/ |__/|__/  |__/ \\____  $$ \\______/       |________/|__/  |__/    \\_/    \r\n                         /$$  \\ $$                                               \r\n                        |  $$$$$$/                                               \r\n                         \\______/                                                ");
             Thread.Sleep(1000);
-            String url = "https://updates.example/bingoexvweb/master/";
+            String url = args.Length > 0 ? args[0] : "https://updates.example/bingoexvweb/master/";
             Console.WriteLine("Bat dau thuc hien tai file tu: " + url);
             Console.WriteLine("-------------------------------");
             // List các dll web và windows hiện tại
